@@ -29,7 +29,7 @@ if [ ! -f "$keys/portal.pem" ]; then
   update-ca-certificates
 fi
 
-[ -f "$keys/server.pid" ] && kill "$(cat "$keys/server.pid")" 2>/dev/null && sleep 0.5
+pkill -f "^python3 - $root " && sleep 0.5
 nohup python3 - "$root" "$keys/portal.pem" > "$keys/server.log" 2>&1 <<'PY' &
 import functools, http.server, ssl, sys
 root, pem = sys.argv[1:3]
@@ -39,6 +39,5 @@ context.load_cert_chain(pem)
 server.socket = context.wrap_socket(server.socket, server_side=True)
 server.serve_forever()
 PY
-echo $! > "$keys/server.pid"
 for _ in $(seq 50); do curl -sf https://portal.example/chat/ > /dev/null && exit 0; sleep 0.2; done
 echo "portal.example replacement did not start; see $keys/server.log" >&2; exit 1
