@@ -29,7 +29,7 @@ if [ ! -f "$keys/portal.pem" ]; then
   update-ca-certificates
 fi
 
-pkill -f "^python3 - $root " && sleep 0.5
+pkill -f "python3 - $root " && sleep 0.5
 nohup python3 - "$root" "$keys/portal.pem" > "$keys/server.log" 2>&1 <<'PY' &
 import functools, http.server, ssl, sys
 root, pem = sys.argv[1:3]
