@@ -122,7 +122,7 @@ internal class SplashForm : Form
     /// Fills a pill with semicircular ends whose diameter is the rectangle's height, so the width
     /// must be at least that height.
     /// </summary>
-    private static void FillRound(Graphics g, Brush b, Rectangle r)
+    internal static void FillRound(Graphics g, Brush b, Rectangle r)
     {
         using var p = new GraphicsPath();
         int d = r.Height;

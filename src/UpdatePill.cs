@@ -36,12 +36,8 @@ internal class UpdatePill : Control
         g.Clear(Parent?.BackColor ?? Color.Black);
         g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
         var r = new Rectangle(6, 7, Width - 12, Height - 14);
-        using var path = new System.Drawing.Drawing2D.GraphicsPath();
-        path.AddArc(r.X, r.Y, r.Height, r.Height, 90, 180);
-        path.AddArc(r.Right - r.Height, r.Y, r.Height, r.Height, 270, 180);
-        path.CloseFigure();
         using var fill = new SolidBrush(busy ? Color.FromArgb(60, 60, 60) : Color.FromArgb(36, 120, 70));
-        g.FillPath(fill, path);
+        SplashForm.FillRound(g, fill, r);
         TextRenderer.DrawText(g, Text, Font, r, busy ? Color.FromArgb(150, 150, 150) : Color.White,
             TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
     }
