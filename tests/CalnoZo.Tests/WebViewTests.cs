@@ -66,8 +66,14 @@ public class WebViewTests
         {
             Post(Ui.Core(await Ui.OpenAsync(forms)), "token:" + Token);
             Assert.DoesNotContain(Token, File.ReadAllText(TokenFile));
-            await Ui.OpenAsync(forms);
+            var core = Ui.Core(await Ui.OpenAsync(forms));
             Assert.Contains("localStorage.setItem('zenmedex_token','" + Token + "')", Ui.Output.ToString());
+
+            Post(core, "token:");   // logged out in the page: the next page load gets no token back
+            var seen = Ui.Output.ToString().Length;
+            core.NavigateToString("<title>reload</title>");
+            Assert.Contains("document-created script: addEventListener('keydown'", Ui.Output.ToString().Substring(seen));
+            Assert.DoesNotContain(Token, Ui.Output.ToString().Substring(seen));
         });
     }
 
