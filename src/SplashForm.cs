@@ -151,7 +151,7 @@ internal class SplashForm : Form
             g.DrawImage(logo, (Width - w) / 2f, 118f - h / 2f, w, h);
         }
 
-        var cf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
+        using var cf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
         g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;
         g.DrawString(status, fStatus, Brushes.White, new RectangleF(16, 224, Width - 32, 30), cf);
         using var subBrush = new SolidBrush(Color.FromArgb(150, 150, 150));
