@@ -5,12 +5,12 @@ internal class CaptionButton : Control
 {
     public enum Kind { Min, Max, Restore, Close }
 
-    public Kind K { get; set; }
+    public Kind ButtonKind { get; set; }
     private bool hover;
 
     public CaptionButton(Kind kind)
     {
-        K = kind;
+        ButtonKind = kind;
         Dock = DockStyle.Right;
         Width = 46;
         DoubleBuffered = true;
@@ -23,10 +23,10 @@ internal class CaptionButton : Control
     protected override void OnPaint(PaintEventArgs e)
     {
         var g = e.Graphics;
-        g.Clear(!hover ? Parent?.BackColor ?? Color.Black : K == Kind.Close ? Color.FromArgb(232, 17, 35) : Color.FromArgb(45, 45, 45));
+        g.Clear(!hover ? Parent?.BackColor ?? Color.Black : ButtonKind == Kind.Close ? Color.FromArgb(232, 17, 35) : Color.FromArgb(45, 45, 45));
         using var pen = new Pen(hover ? Color.White : Color.FromArgb(190, 190, 190), 1f);
         int x = Width / 2 - 5, y = Height / 2 - 5;
-        switch (K)
+        switch (ButtonKind)
         {
             case Kind.Min: g.DrawLine(pen, x, y + 5, x + 10, y + 5); break;
             case Kind.Max: g.DrawRectangle(pen, x, y, 10, 10); break;

@@ -13,7 +13,7 @@ public class WindowTests
         {
             var form = await Ui.OpenAsync(forms);
             Assert.Equal("CalnoZo Chat", TitleBar(form).Controls.OfType<Label>().Single().Text);
-            Ui.Click(TitleBar(form).Controls.OfType<CaptionButton>().Single(b => b.K == CaptionButton.Kind.Close));
+            Ui.Click(TitleBar(form).Controls.OfType<CaptionButton>().Single(b => b.ButtonKind == CaptionButton.Kind.Close));
             Assert.False(form.Visible);
         });
     }
