@@ -108,10 +108,10 @@ internal class SplashForm : Form
         anim.Start();
     }
 
-    public void SetStatus(string s, string? sb = null, float? progress = null)
+    public void SetStatus(string text, string? subText = null, float? progress = null)
     {
-        status = s;
-        sub = sb ?? "";
+        status = text;
+        sub = subText ?? "";
         // Resetting shown makes the next determinate value animate up from zero.
         if (progress == null) { target = null; shown = 0; }
         else target = Math.Clamp(progress.Value, 0, 100);
@@ -174,9 +174,9 @@ internal class SplashForm : Form
                 // and 0.75 to 0.875 across the 154 px of travel, and the indicator then restarts
                 // at the left.
                 float ph = (t * 0.9f) % 1f;
-                float e2 = ph < 0.5f ? 2 * ph * ph : 1 - (float)Math.Pow(-2 * ph + 2, 2) / 2;
+                float eased = ph < 0.5f ? 2 * ph * ph : 1 - (float)Math.Pow(-2 * ph + 2, 2) / 2;
                 int iw = 76;
-                int ix = bar.X + (int)((bar.Width - iw) * e2);
+                int ix = bar.X + (int)((bar.Width - iw) * eased);
                 var old = g.Clip;
                 // Drawing is limited to the bar, and the old clip is restored afterwards so the
                 // text below is not cut off.
