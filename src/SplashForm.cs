@@ -166,7 +166,7 @@ internal class SplashForm : Form
                 int fw = (int)(bar.Width * shown / 100f);
                 // For example, 40% of 230 px gives 92 px; any width from 1 to 5 is raised to the 6
                 // px bar height so the rounded ends still fit.
-                if (fw > 0) FillRound(g, fill, new Rectangle(bar.X, bar.Y, Math.Max(6, fw), bar.Height));
+                if (fw > 0) FillRound(g, fill, new Rectangle(bar.X, bar.Y, Math.Max(bar.Height, fw), bar.Height));
             }
             else
             {
