@@ -20,8 +20,8 @@ internal static class Updater
 
     private static Version CurrentVersion()
     {
-        var v = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version ?? new Version(1, 0, 0);
-        return new Version(v.Major, v.Minor, Math.Max(0, v.Build));
+        var asmv = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version ?? new Version(1, 0, 0);
+        return new Version(asmv.Major, asmv.Minor, Math.Max(0, asmv.Build));
     }
 
     /// The manifest's update when its version is newer than Current, else null.
