@@ -1,6 +1,6 @@
 namespace CalnoZo.Tests;
 
-/// Job 13 against the portal.example replacement, whose update manifest each test writes.
+/// The auto-update against the portal.example replacement, whose update manifest each test writes.
 public class UpdateTests : IDisposable
 {
     private const string Manifest = "/tmp/calnozo-portal/app/update.json";
